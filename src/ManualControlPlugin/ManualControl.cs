@@ -1,7 +1,5 @@
 using DarkUI.Docking;
 using torsaFen;
-using torsaFen.GDMavlink;
-using torsaFen.GDMavlink.Events;
 using torsaFen.Forms.CustomControls;
 
 using GDPlugin;
@@ -17,7 +15,7 @@ using System.Threading;
 
 namespace ManualControlPlugin
 {
-  public class MavlinkJoysickSettings
+  public partial class MavlinkJoysickSettings
   {
     public float Axis_Sensitivity = 32.0f;
     public float Axis_Dead_Zone = 0.07f;
@@ -97,6 +95,7 @@ namespace ManualControlPlugin
     private bool try_to_switch_to_Altitude_mode = true;
     public void Run()
     {
+      MainView.GetInstance().DockPanel.AddContent(new ManualControlConfig(_mav_joy_settings, _config_path));
     }
     public void RunOnClose()
     {
@@ -222,8 +221,8 @@ namespace ManualControlPlugin
       axisDisplay.Size = new Size(64, 29);
       axisDisplay.ToolTipText = "RC Axis display\n R, P, Y, Th";
 
-      // The button goes before the first item named "Gimbal_ToggleJoystick" or "MissionWarning",
-      // or at the end if neither exists.
+      // The button and the axis display go before the first item named "Gimbal_ToggleJoystick" or
+      // "MissionWarning", or at the end if neither exists.
       int AfterLocation = -1;
       for (int i = 0; i < main_view.TopMenuToolStrip.Items.Count; i++)
       {
@@ -235,9 +234,12 @@ namespace ManualControlPlugin
         }
       }
       if (AfterLocation >= 0)
+      {
+        main_view.TopMenuToolStrip.Items.Insert(AfterLocation, axisDisplay);
         main_view.TopMenuToolStrip.Items.Insert(AfterLocation, tsButton);
+      }
       else
-        main_view.TopMenuToolStrip.Items.Add(tsButton);
+        main_view.TopMenuToolStrip.Items.AddRange(new ToolStripItem[] { tsButton, axisDisplay });
 
       tsButton.Visible = true;
       tsButton.AutoSize = true;

@@ -36,9 +36,15 @@ namespace ManualControlPlugin
         private ComboBox comboBoxJoystickName;
         private DarkButton BTN_Save;
 
-        public ManualControlConfig()
+        private MavlinkJoysickSettings _settings;
+        private string _config_path;
+
+        public ManualControlConfig(MavlinkJoysickSettings settings, string config_path)
         {
+            _settings = settings;
+            _config_path = config_path;
             InitializeComponent();
+            InitJoystickControls();
         }
 
         /// <summary>
@@ -155,7 +161,7 @@ namespace ManualControlPlugin
 
         /// <summary>
         /// This list holds the template box followed by one box per axis. It is filled only by
-        /// InitJoystickControls, which the constructor does not call.
+        /// InitJoystickControls, which the constructor calls.
         /// </summary>
         private List<GroupBox> axis_groups = new List<GroupBox>();
         private List<GroupBox> buttons_groups = new List<GroupBox>();
@@ -279,6 +285,7 @@ namespace ManualControlPlugin
             BTN_Save.Size = new Size(127, 39);
             BTN_Save.TabIndex = 0;
             BTN_Save.Text = "Save Settings";
+            BTN_Save.Click += BTN_Save_Click;
             // 
             // flowLayoutPanel1
             // 
@@ -514,6 +521,15 @@ namespace ManualControlPlugin
         private void BTN_Close_Click(object sender, System.EventArgs e)
         {
             this.Close();
+        }
+
+        /// <summary>
+        /// Writes the settings to the plug-in's settings file, which the next start loads.
+        /// </summary>
+        private void BTN_Save_Click(object sender, System.EventArgs e)
+        {
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(_config_path));
+            _settings.ToXML(_config_path);
         }
 
         private void tableLayoutPanel3_Paint(object sender, PaintEventArgs e)

@@ -1,10 +1,7 @@
 using DarkUI.Controls;
 using torsaFen;
 using torsaFen.Forms.CustomControls;
-using torsaFen.Forms.Dialogs;
-using torsaFen.MapProviders;
 using JoystickControlApi;
-using JoystickControlApi.Developing.Sample.CSharp;
 using ManualControlPlugin.Properties;
 using MavLinkNet;
 using System.Windows.Forms;
@@ -17,22 +14,11 @@ using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 namespace ManualControlPlugin
 {
     /// <summary>
-    /// The defaults give four axes, a 7 % dead zone and unit sensitivity, with no axis or button
-    /// mapped.
+    /// Adds the number of joystick axes, four by default.
     /// </summary>
-    public class MavlinkJoysickSettings
+    public partial class MavlinkJoysickSettings
     {
         public int Axis_Count { get; set; } = 4;
-        public float Axis_Dead_Zone { get; set; } = 0.07f;
-        public float Axis_Sensitivity { get; set; } = 1.0f;
-        public MavlinJoysickAxisSettings roll { get; set; } = new MavlinJoysickAxisSettings();
-        public MavlinJoysickAxisSettings pitch { get; set; } = new MavlinJoysickAxisSettings();
-        public MavlinJoysickAxisSettings yaw { get; set; } = new MavlinJoysickAxisSettings();
-        public MavlinJoysickAxisSettings throttle { get; set; } = new MavlinJoysickAxisSettings();
-        /// <summary>
-        /// Empty by default, so no buttons are tracked or acted on.
-        /// </summary>
-        public JoystickButtonFunctions[] buttons { get; set; } = new JoystickButtonFunctions[0];
     }
 
     public class MavlinJoysickAxisSettings

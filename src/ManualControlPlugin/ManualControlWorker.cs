@@ -61,6 +61,28 @@ namespace ManualControlPlugin
         }
 
         /// <summary>
+        /// Opens game pad joy_id and starts the thread that asks it for its state
+        /// update_frequency_Hz times a second.
+        /// </summary>
+        public void InitInputInterface(INPUT_TYPE input_type, int joy_id = 0)
+        {
+            joyID = joy_id;
+            joystickControl = JoystickControlFactory.Create(input_type);
+            joystickControl.JoystickEvent += GetJoystickInfo;
+            joystickControl.OpenInputPort(joyID);
+            var control = joystickControl;
+            m_oThread = new Thread(() =>
+            {
+                while (true)
+                {
+                    control.GetCurrentState();
+                    Thread.Sleep(1000 / _config.update_frequency_Hz);
+                }
+            }) { IsBackground = true };
+            m_oThread.Start();
+        }
+
+        /// <summary>
         /// Maps a 0-255 axis reading to 0-1023 centred on 512, applying dead zone, reverse and a
         /// signed square curve.
         /// </summary>
