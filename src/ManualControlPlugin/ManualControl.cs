@@ -255,13 +255,14 @@ namespace ManualControlPlugin
     }
 
     private static Image redFramedIcon;
+    private static bool redFramedIconDayMode;
     /// <summary>
-    /// The framed bitmap is built once and cached, so later calls return the first result whatever
-    /// icon is passed, including after a day/night switch.
+    /// The framed bitmap is cached for the colour mode it was built in, and built again after a
+    /// day/night switch.
     /// </summary>
     private static Image withRedFrame(Image icon)
     {
-      if (redFramedIcon != null)
+      if (redFramedIcon != null && redFramedIconDayMode == MainView.isDayMode)
         return redFramedIcon;
       Bitmap bmp = new Bitmap(icon);
       using (Graphics g = Graphics.FromImage(bmp))
@@ -272,6 +273,7 @@ namespace ManualControlPlugin
         }
       }
       redFramedIcon = bmp;
+      redFramedIconDayMode = MainView.isDayMode;
       return bmp;
     }
 

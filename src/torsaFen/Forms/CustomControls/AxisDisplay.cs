@@ -61,7 +61,7 @@ namespace torsaFen.Forms.CustomControls
             Rectangle border_rect = new Rectangle(1, 2, this.Size.Width - 2, this.Size.Height - 4);
 
             // Each axis gets an equal column; with 4 axes each gets a quarter of the border width.
-            // The pen is 2 px narrower than the column to leave a gap.
+            // The pen, centred on its column, is 2 px narrower than the column to leave a gap.
             float width_percent = 1.0f / _names.Length;
 
             Pen pen_gray = new Pen(Color.Gray, (border_rect.Width * width_percent) - 2);
@@ -69,18 +69,23 @@ namespace torsaFen.Forms.CustomControls
 
             for (int i = 0; i < _names.Length; i++)
             {
-                int pos_x = (int)Math.Round(border_rect.Width * width_percent * i) + 2;
+                int pos_x = (int)Math.Round(border_rect.Width * width_percent * (i + 0.5f));
                 // The bar rises from the bottom edge. A value of 1 reaches the top, and 0 leaves
                 // about one pixel.
                 g.DrawLine(pen_color, pos_x + border_rect.X, border_rect.Bottom + 1, pos_x + border_rect.X, (border_rect.Height - (int)Math.Round(border_rect.Height * _values[i])) + border_rect.Y);
             }
+            pen_gray.Dispose();
+            pen_color.Dispose();
 
             // A red cross marks data older than one second.
             if ((DateTime.Now - _update_last).TotalSeconds > 1)
             {
                 int padding = 4;
-                g.DrawLine(new Pen(Color.Red, 2), border_rect.X + padding, border_rect.Y + padding, border_rect.Width - padding, border_rect.Height - padding);
-                g.DrawLine(new Pen(Color.Red, 2), border_rect.Width - padding, border_rect.Y + padding, border_rect.X + padding, border_rect.Height - padding);
+                using (Pen pen_red = new Pen(Color.Red, 2))
+                {
+                    g.DrawLine(pen_red, border_rect.X + padding, border_rect.Y + padding, border_rect.Width - padding, border_rect.Height - padding);
+                    g.DrawLine(pen_red, border_rect.Width - padding, border_rect.Y + padding, border_rect.X + padding, border_rect.Height - padding);
+                }
             }
         }
 
