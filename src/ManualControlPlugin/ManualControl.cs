@@ -223,20 +223,20 @@ namespace ManualControlPlugin
 
       // The button and the axis display go before the first item named "Gimbal_ToggleJoystick" or
       // "MissionWarning", or at the end if neither exists.
-      int AfterLocation = -1;
+      int insertLocation = -1;
       for (int i = 0; i < main_view.TopMenuToolStrip.Items.Count; i++)
       {
         if (main_view.TopMenuToolStrip.Items[i].Name == "Gimbal_ToggleJoystick" ||
             main_view.TopMenuToolStrip.Items[i].Name == "MissionWarning")
         {
-          AfterLocation = i;
+          insertLocation = i;
           break;
         }
       }
-      if (AfterLocation >= 0)
+      if (insertLocation >= 0)
       {
-        main_view.TopMenuToolStrip.Items.Insert(AfterLocation, axisDisplay);
-        main_view.TopMenuToolStrip.Items.Insert(AfterLocation, tsButton);
+        main_view.TopMenuToolStrip.Items.Insert(insertLocation, axisDisplay);
+        main_view.TopMenuToolStrip.Items.Insert(insertLocation, tsButton);
       }
       else
         main_view.TopMenuToolStrip.Items.AddRange(new ToolStripItem[] { tsButton, axisDisplay });
@@ -332,16 +332,16 @@ namespace ManualControlPlugin
 
         // With no connection both lookups give null, so no red frame and no note are shown.
         VehicleEvents.ActiveState rc_lost = MainView.MavConnection?.Events.ActiveStates().Find(s => s.Name == "commander_rc_lost");
-        bool sourcema_err = false;
-        string sourcem_note = MainView.MavConnection?.ManualControlSources.JoystickNote(out sourcema_err) ?? "";
+        bool joystick_note_err = false;
+        string joystick_note = MainView.MavConnection?.ManualControlSources.JoystickNote(out joystick_note_err) ?? "";
         // A red frame marks either an active "commander_rc_lost" event or an error reported by the
         // joystick note.
-        tsButton.Image = (rc_lost != null || sourcema_err) 
+        tsButton.Image = (rc_lost != null || joystick_note_err) 
           ? withRedFrame(MainView.isDayMode ? Resources.inputDevices_joystick_active : Resources.inputDevices_joystick_active_b) 
           : (MainView.isDayMode ? Resources.inputDevices_joystick_active : Resources.inputDevices_joystick_active_b);
 
         tsButton.ToolTipText = $"{(rc_lost != null ? $"PX4: {rc_lost.Text} since {rc_lost.Since:HH:mm:ss}\r\n" : "")}" +
-          $"{(sourcem_note.Length>0 ? $"{sourcem_note}\r\n" : "")}" +
+          $"{(joystick_note.Length>0 ? $"{joystick_note}\r\n" : "")}" +
           "Enable/Disable joystick control over mavlink\r\n"+
           $"Roll={_mav_joy_worker._maual_control_last.Y}" + "\r\n" +
           $"Pitch={_mav_joy_worker._maual_control_last.X}" + "\r\n" +

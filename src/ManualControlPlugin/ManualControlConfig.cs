@@ -54,8 +54,8 @@ namespace ManualControlPlugin
         /// </summary>
         private GroupBox InitJoyAxisConfigBox(int axis_index)
         {
-            var characterGroupBox2 = new GroupBox();
-            characterGroupBox2.SuspendLayout();
+            var groupBoxAxis = new GroupBox();
+            groupBoxAxis.SuspendLayout();
             var darkCheckBoxEnabled = new DarkCheckBox();
             var darkCheckBoxInvert = new DarkCheckBox();
             var tableLayoutPanel1 = new TableLayoutPanel();
@@ -116,20 +116,20 @@ namespace ManualControlPlugin
             labelValue.TabIndex = 2 + axis_index * 3;
             labelValue.Text = "Value:";
             // 
-            // characterGroupBox2
+            // groupBoxAxis
             // 
-            characterGroupBox2.Controls.Add(tableLayoutPanel1);
-            characterGroupBox2.Controls.Add(labelValue);
-            characterGroupBox2.Location = new Point(3, 3);
-            characterGroupBox2.Name = "groupBoxAxis" + axis_index.ToString();
-            characterGroupBox2.Size = new Size(197, 120);
-            characterGroupBox2.TabIndex = axis_index * 3;
-            characterGroupBox2.TabStop = false;
-            characterGroupBox2.Text = "JoystickAxis" + axis_index.ToString();
+            groupBoxAxis.Controls.Add(tableLayoutPanel1);
+            groupBoxAxis.Controls.Add(labelValue);
+            groupBoxAxis.Location = new Point(3, 3);
+            groupBoxAxis.Name = "groupBoxAxis" + axis_index.ToString();
+            groupBoxAxis.Size = new Size(197, 120);
+            groupBoxAxis.TabIndex = axis_index * 3;
+            groupBoxAxis.TabStop = false;
+            groupBoxAxis.Text = "JoystickAxis" + axis_index.ToString();
             // Passing false skips an immediate layout pass. The box is laid out when the flow
             // panel resumes after it has been added.
-            characterGroupBox2.ResumeLayout(false);
-            return characterGroupBox2;
+            groupBoxAxis.ResumeLayout(false);
+            return groupBoxAxis;
         }
 
         /// <summary>
