@@ -72,8 +72,7 @@ namespace ManualControlPlugin
     {
       System.Xml.XmlReader reader = System.Xml.XmlReader.Create(new StringReader(xml));
       System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(MavlinkJoysickSettings));
-      MavlinkJoysickSettings returnValue = serializer.Deserialize(reader) as MavlinkJoysickSettings;
-      return returnValue;
+      return serializer.Deserialize(reader) as MavlinkJoysickSettings;
     }
   }
 
@@ -342,7 +341,7 @@ namespace ManualControlPlugin
 
         tsButton.ToolTipText = $"{(rc_lost != null ? $"PX4: {rc_lost.Text} since {rc_lost.Since:HH:mm:ss}\r\n" : "")}" +
           $"{(joystick_note.Length>0 ? $"{joystick_note}\r\n" : "")}" +
-          "Enable/Disable joystick control over mavlink\r\n"+
+          TOOL_STRIP_TEXT + "\r\n" +
           $"Roll={_mav_joy_worker._maual_control_last.Y}" + "\r\n" +
           $"Pitch={_mav_joy_worker._maual_control_last.X}" + "\r\n" +
           $"Yaw={_mav_joy_worker._maual_control_last.R}" + "\r\n" +

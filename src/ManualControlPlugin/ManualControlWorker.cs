@@ -88,7 +88,7 @@ namespace ManualControlPlugin
         /// </summary>
         public static ushort scaleJoystickInput(short axisState, bool reverse, float sensitivity, float dead_zone = 0.07f)
         {
-            int inputMapped = (int)axisState - 128;   // 0-255  to  -128-127
+            int inputMapped = axisState - 128;   // 0-255  to  -128-127
             // The dead zone is a fraction of half range: 0.07 * 128 = 8.96, so offsets of -8..8
             // become zero.
             if (Math.Abs(inputMapped) < dead_zone * 128) inputMapped = 0;
@@ -181,7 +181,7 @@ namespace ManualControlPlugin
                     var val = scaleJoystickInput((short)e.m_deviceInfo.m_axis[this._config.roll.joy_axis_number - 1], _config.roll.reverse, _config.Axis_Sensitivity, _config.Axis_Dead_Zone);
                     // Maps the 0-1023 value to -1000..1000 times scale. For example, 528 gives (16
                     // / 512) * 1000 = 31.
-                    manual.Y = (short)(((((int)val) - 512.0f) / 512.0f) * AXIS_MAX * _config.roll.scale);
+                    manual.Y = (short)(((val - 512.0f) / 512.0f) * AXIS_MAX * _config.roll.scale);
                     update_required = true;
                 }
                 // joystick axis from 0 -255 to -1000 - 1000
@@ -189,14 +189,14 @@ namespace ManualControlPlugin
                 if (_config.pitch.joy_axis_number > 0 && _config.pitch.joy_axis_number - 1 < e.m_deviceInfo.m_axis.Length)
                 {
                     var val = scaleJoystickInput((short)e.m_deviceInfo.m_axis[this._config.pitch.joy_axis_number - 1], _config.pitch.reverse, _config.Axis_Sensitivity, _config.Axis_Dead_Zone);
-                    manual.X = (short)(((((int)val) - 512.0f) / 512.0f) * AXIS_MAX * _config.pitch.scale);
+                    manual.X = (short)(((val - 512.0f) / 512.0f) * AXIS_MAX * _config.pitch.scale);
                     update_required = true;
                 }
 
                 if (_config.yaw.joy_axis_number > 0 && _config.yaw.joy_axis_number - 1 < e.m_deviceInfo.m_axis.Length)
                 {
                     var val = scaleJoystickInput((short)e.m_deviceInfo.m_axis[this._config.yaw.joy_axis_number - 1], _config.yaw.reverse, _config.Axis_Sensitivity, _config.Axis_Dead_Zone);
-                    manual.R = (short)(((((int)val) - 512.0f) / 512.0f) * AXIS_MAX * _config.yaw.scale);
+                    manual.R = (short)(((val - 512.0f) / 512.0f) * AXIS_MAX * _config.yaw.scale);
                     update_required = true;
                 }
 
@@ -205,7 +205,7 @@ namespace ManualControlPlugin
                     var val = scaleJoystickInput((short)e.m_deviceInfo.m_axis[this._config.throttle.joy_axis_number - 1], _config.throttle.reverse, _config.Axis_Sensitivity, _config.Axis_Dead_Zone);
                     // Throttle is not centred: 0-1024 maps to 0..1000 times scale, so a centred
                     // stick (512) gives 500.
-                    manual.Z = (short)((((int)val) * AXIS_MAX * _config.throttle.scale) / 1024);
+                    manual.Z = (short)((val * AXIS_MAX * _config.throttle.scale) / 1024);
                     update_required = true;
                 }
                 manual.DataUpdated();

@@ -101,8 +101,7 @@ namespace torsaFen.Forms.CustomControls
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            Graphics gfx = e.Graphics;
-            DrawIndicator(gfx);
+            DrawIndicator(e.Graphics);
         }
     }
 }
